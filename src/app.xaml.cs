@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace TinyMeshVisualizer
+{
+    public partial class App : Application
+    {
+    }
+}
