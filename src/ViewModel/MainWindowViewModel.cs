@@ -113,7 +113,7 @@ namespace TinyMeshVisualizer.ViewModel
                         BusyText = String.Format("{0} of {1} devices left", pendingDevices.Length, vertexMap.Count);
 
                         // select a random device from the list
-                        uint deviceToHandle = pendingDevices[rnd.Next(0, pendingDevices.Length - 1)].Key;
+                        uint deviceToHandle = pendingDevices[rnd.Next(0, pendingDevices.Length)].Key;
                         // The third argument is false here and true in PingTask.
                         var hops = await ServerConnection.GetTinyMeshPacketPath(SelectedInstitution, deviceToHandle, false);
                         for (int i = 0; i < hops.Count; i++)
@@ -135,13 +135,11 @@ namespace TinyMeshVisualizer.ViewModel
                             TinyMeshLinkEdge edge = null;
                             if (graph.TryGetEdge(source, target, out edge))
                             {
-                                // Every link on the path gets the RSSI of the first hop, not the
-                                // value of its own hop.
-                                edge.RSSI = hops[0].RSSI;
+                                edge.RSSI = hops[i].RSSI;
                             }
                             else
                             {
-                                edge = new TinyMeshLinkEdge(source, target, hops[0].RSSI);
+                                edge = new TinyMeshLinkEdge(source, target, hops[i].RSSI);
                                 graph.AddEdge(edge);
                             }
 
@@ -157,8 +155,7 @@ namespace TinyMeshVisualizer.ViewModel
                         mainWindow.getGraphArea().ShowAllEdgesLabels(true);
                         mainWindow.getZoomControl().ZoomToFill();
 
-                        // This blocks the calling thread for 800 ms between requests.
-                        System.Threading.Thread.Sleep(800);
+                        await Task.Delay(800);
                     }
                     catch { }
                 }
@@ -395,11 +392,11 @@ namespace TinyMeshVisualizer.ViewModel
                     TinyMeshLinkEdge edge = null;
                     if (graph.TryGetEdge(source, target, out edge))
                     {
-                        edge.RSSI = hops[0].RSSI;
+                        edge.RSSI = hops[i].RSSI;
                     }
                     else
                     {
-                        edge = new TinyMeshLinkEdge(source, target, hops[0].RSSI);
+                        edge = new TinyMeshLinkEdge(source, target, hops[i].RSSI);
                         graph.AddEdge(edge);
                     }
                 }
