@@ -157,7 +157,11 @@ namespace TinyMeshVisualizer.ViewModel
 
                         await Task.Delay(800);
                     }
-                    catch { }
+                    catch
+                    {
+                        // A failed request is tried again after the same pause as a drawn path.
+                        await Task.Delay(800);
+                    }
                 }
             }
             finally
