@@ -352,7 +352,7 @@ namespace TinyMeshVisualizer.ViewModel
 
         private async Task PingTask()
         {
-            uint networkAddress = this.parseAddress(PingAddress);
+            uint networkAddress = this.parseAddress(PingAddress ?? String.Empty);
 
             if (networkAddress == 0)
             {
