@@ -154,14 +154,11 @@ namespace TinyMeshVisualizer.ViewModel
                         mainWindow.getGraphArea().GenerateGraph(true, true, true);
                         mainWindow.getGraphArea().ShowAllEdgesLabels(true);
                         mainWindow.getZoomControl().ZoomToFill();
+                    }
+                    catch { }
 
-                        await Task.Delay(800);
-                    }
-                    catch
-                    {
-                        // A failed request is tried again after the same pause as a drawn path.
-                        await Task.Delay(800);
-                    }
+                    // A failed request is tried again after the same pause as a drawn path.
+                    await Task.Delay(800);
                 }
             }
             finally
